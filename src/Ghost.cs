@@ -69,7 +69,7 @@ public class Ghost : MonoBehaviour {
             {
                 Vector3 back = transform.TransformDirection(Vector3.back);
                 back = transform.position + back;
-                if (level[(int)back.x, (int)back.z] == 1)
+                if (level[Mathf.RoundToInt(back.x), Mathf.RoundToInt(back.z)] == 1)
                 {
                     // With walls on all four sides nextCell is not changed, so the ghost stays on
                     // its cell until something changes.
@@ -86,7 +86,7 @@ public class Ghost : MonoBehaviour {
         if (isLeftFree) 
         {
             // There is a 30% chance to turn left. Otherwise, if right is also free, 30% of the
-            // rest go right. If right is not free, nextCell is left unchanged.
+            // rest go right. If right is not free, the ghost goes forward.
             if (rand.NextDouble() <= 0.3)
             {
                 transform.eulerAngles = new Vector3(0, transform.eulerAngles.y - 90, 0);
@@ -105,6 +105,10 @@ public class Ghost : MonoBehaviour {
                     nextCell = new Vector2(forward.x, forward.z);
                 }
                    
+            }
+            else
+            {
+                nextCell = new Vector2(forward.x, forward.z);
             }
 
         }

@@ -111,6 +111,8 @@ public class LevelManager : MonoBehaviour
 		// the menu is shown.
 		Time.timeScale = 0;
 		menu.gameObject.SetActive (true);
+		// ReplayLevel and QuitToMenu restore this, so leaving from the pause menu keeps the music.
+		musicSatate = GameManager.IsMusicOn ();
 	}
 
 	public void ContinueLevel ()
@@ -186,6 +188,13 @@ public class LevelManager : MonoBehaviour
 		}
 		else
 			newHighscore.gameObject.SetActive (false);
+		// The level's own best time and the next level unlocked, under the index LevelSelector reads.
+		int level = Application.loadedLevel - 2;
+		float levelTime = PlayerPrefs.GetFloat ("Level " + level);
+		if (levelTime > currentTime || levelTime == 0)
+			PlayerPrefs.SetFloat ("Level " + level, currentTime);
+		if (PlayerPrefs.GetInt ("maxReachedLevel") < level + 1)
+			PlayerPrefs.SetInt ("maxReachedLevel", level + 1);
 		musicSatate = GameManager.IsMusicOn ();
 		GameManager.SetMusic (false);
 		MusicChanged ();
@@ -193,6 +202,12 @@ public class LevelManager : MonoBehaviour
 
 	public void NextLevel ()
 	{
+		PlayerPrefs.SetInt ("currentLevel", Application.loadedLevel + 1);
+		Time.timeScale = 1;
+		GameManager.SetMusic (musicSatate);
+		MusicChanged ();
+		GetComponent<AdsManager> ().ShowFullScreenAd ();
+		StartCoroutine (LoadLevel (1));
 	}
 
 	public void CoinGained ()

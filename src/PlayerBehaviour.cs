@@ -100,6 +100,11 @@ public class PlayerBehaviour : MonoBehaviour
             //Call for GameOver
             levelManager.GameOver();
         }
+        if (other.transform.tag == "Coin")
+        {
+            levelManager.CoinGained();
+            Destroy(other.gameObject);
+        }
         if (other.transform.tag == "Buff")
         {
             

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//Base type of the movement joystick the player controller can hold
+public abstract class BombeeAbstractController : MonoBehaviour
+{
+}
