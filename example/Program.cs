@@ -395,7 +395,6 @@ public static class Program
         LevelBackgroundAudio audio = new GameObject("Music").AddComponent<LevelBackgroundAudio>();
         audio.music = audio.gameObject.AddComponent<AudioSource>();
         audio.music.clip = new AudioClip("level music");
-        audio.music.loop = true;
         audio.effects = Make("Effects", audio.transform).AddComponent<AudioSource>();
         audio.sounds = new[] { new AudioClip("buff"), new AudioClip("level complete"), new AudioClip("game over") };
         manager.soundManager = audio;

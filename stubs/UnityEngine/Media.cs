@@ -46,7 +46,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop;
 
         public bool isPlaying { get; private set; }
 

@@ -13,7 +13,6 @@ namespace UnityEngine
 
         public static float deltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1;
-        public static float time { get { return (float)now; } }
     }
 
     public enum KeyCode { None, Escape }
