@@ -25,10 +25,10 @@ public class CameraBehaviour : MonoBehaviour
     void Update()
     {
         Vector3 cameraPos = transform.position;
-        cameraPos.z = target.position.z;
+        cameraPos.z = target.position.z + m_OffsetZ;
 
-        // With the defaults, the factor ping * speed is 1, so the camera snaps to the target's z
-        // every frame. Lower values give a smoothed follow.
+        // With the defaults, the factor ping * speed is 1, so the camera snaps to the target's z,
+        // kept at its starting offset, every frame. Lower values give a smoothed follow.
         transform.position = Vector3.Lerp(transform.position, cameraPos, ping * speed);
     }
 }

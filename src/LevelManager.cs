@@ -111,8 +111,6 @@ public class LevelManager : MonoBehaviour
 		// the menu is shown.
 		Time.timeScale = 0;
 		menu.gameObject.SetActive (true);
-		// ReplayLevel and QuitToMenu restore this, so leaving from the pause menu keeps the music.
-		musicSatate = GameManager.IsMusicOn ();
 	}
 
 	public void ContinueLevel ()
@@ -138,7 +136,9 @@ public class LevelManager : MonoBehaviour
 		// timeScale must be restored before loading, or the new scene starts frozen and the fade
 		// wait never finishes.
 		Time.timeScale = 1;
-		GameManager.SetMusic (musicSatate);
+		// Only a game over or a completed level muted the music; leaving from the pause menu keeps it.
+		if (state != LevelState.Playing)
+			GameManager.SetMusic (musicSatate);
 		MusicChanged ();
 		GetComponent<AdsManager> ().ShowFullScreenAd ();
 		StartCoroutine (LoadLevel (Application.loadedLevel));
@@ -147,7 +147,8 @@ public class LevelManager : MonoBehaviour
 	public void QuitToMenu ()
 	{
 		Time.timeScale = 1;
-		GameManager.SetMusic (musicSatate);
+		if (state != LevelState.Playing)
+			GameManager.SetMusic (musicSatate);
 		MusicChanged ();
 		GetComponent<AdsManager> ().ShowFullScreenAd ();
 		StartCoroutine (LoadLevel (0));

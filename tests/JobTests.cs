@@ -170,6 +170,20 @@ public class JobTests
         Assert.Equal(" 3 / 3", Play.Text("ZombiesSlain"));
         Assert.True(Play.Shown("FindExit"));
         Assert.True(Play.Shown("Exit"));
+        // Ghosts facing north with the left and the way ahead free but the right blocked: most go on.
+        int[,] map = LevelGenerator.levelMap;
+        map[7, 8] = map[6, 7] = 0;
+        map[8, 7] = 1;
+        Transform ghost = Play.Get<LevelGenerator>("LevelManager").ghostPrefab;
+        for (int i = 0; i < 20; i++)
+            Object.Instantiate(ghost, new Vector3(7, 1, 7), Quaternion.identity);
+        // A ghost facing south into a dead end by the west border turns back north.
+        map[1, 10] = 0;
+        map[1, 8] = map[2, 9] = 1;
+        Transform trapped = ((Component)Object.Instantiate(ghost, new Vector3(1, 1, 9), Quaternion.Euler(new Vector3(0, -180, 0)))).transform;
+        Play.Run("wait 0.3");
+        Assert.Contains(Play.All<Ghost>(), g => Mathf.Abs(g.transform.position.x - 7) < 0.01f && g.transform.position.z > 7.1f);
+        Assert.True(trapped.position.z > 9.1f);
     }
 
     [Fact]
@@ -256,7 +270,7 @@ public class JobTests
         Assert.False(Play.All<LevelBackgroundAudio>().Single().music.isPlaying);
         Assert.Contains("[sound] game over", Play.Log.ToString());
         LevelManager first = Play.All<LevelManager>().Single();
-        Play.Run("press Replay");
+        Play.Run("key Escape", "press Replay");
         Assert.True(GameManager.IsMusicOn());
         Assert.Contains("[ad] interstitial", Play.Log.ToString());
         Play.Run("wait 1.3");
