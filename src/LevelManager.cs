@@ -129,7 +129,7 @@ public class LevelManager : MonoBehaviour
 		}
 	}
 
-	private bool musicSatate;
+	private bool musicState;
 
 	public void ReplayLevel ()
 	{
@@ -138,7 +138,7 @@ public class LevelManager : MonoBehaviour
 		Time.timeScale = 1;
 		// Only a game over or a completed level muted the music; leaving from the pause menu keeps it.
 		if (state != LevelState.Playing)
-			GameManager.SetMusic (musicSatate);
+			GameManager.SetMusic (musicState);
 		MusicChanged ();
 		GetComponent<AdsManager> ().ShowFullScreenAd ();
 		StartCoroutine (LoadLevel (Application.loadedLevel));
@@ -148,7 +148,7 @@ public class LevelManager : MonoBehaviour
 	{
 		Time.timeScale = 1;
 		if (state != LevelState.Playing)
-			GameManager.SetMusic (musicSatate);
+			GameManager.SetMusic (musicState);
 		MusicChanged ();
 		GetComponent<AdsManager> ().ShowFullScreenAd ();
 		StartCoroutine (LoadLevel (0));
@@ -165,7 +165,7 @@ public class LevelManager : MonoBehaviour
 		Time.timeScale = 0;
 		gameOverMenu.gameObject.SetActive (true);
 		// Remembers the music setting before muting, so ReplayLevel and QuitToMenu can restore it.
-		musicSatate = GameManager.IsMusicOn ();
+		musicState = GameManager.IsMusicOn ();
 		GameManager.SetMusic (false);
 		MusicChanged ();
 	}
@@ -196,7 +196,7 @@ public class LevelManager : MonoBehaviour
 			PlayerPrefs.SetFloat ("Level " + level, currentTime);
 		if (PlayerPrefs.GetInt ("maxReachedLevel") < level + 1)
 			PlayerPrefs.SetInt ("maxReachedLevel", level + 1);
-		musicSatate = GameManager.IsMusicOn ();
+		musicState = GameManager.IsMusicOn ();
 		GameManager.SetMusic (false);
 		MusicChanged ();
 	}
@@ -205,7 +205,7 @@ public class LevelManager : MonoBehaviour
 	{
 		PlayerPrefs.SetInt ("currentLevel", Application.loadedLevel + 1);
 		Time.timeScale = 1;
-		GameManager.SetMusic (musicSatate);
+		GameManager.SetMusic (musicState);
 		MusicChanged ();
 		GetComponent<AdsManager> ().ShowFullScreenAd ();
 		StartCoroutine (LoadLevel (1));
