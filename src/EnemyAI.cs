@@ -51,10 +51,8 @@ using System.Collections;
                 transform.eulerAngles = new Vector3(0, newAngle, 0);
             }
 
-            Vector3 left = new Vector3();
-            left = BombeeController.CalculateClosestCell(transform.position + transform.TransformDirection(Vector3.left));
-            Vector3 right = new Vector3();
-            right = BombeeController.CalculateClosestCell(transform.position + transform.TransformDirection(Vector3.right));
+            Vector3 left = BombeeController.CalculateClosestCell(transform.position + transform.TransformDirection(Vector3.left));
+            Vector3 right = BombeeController.CalculateClosestCell(transform.position + transform.TransformDirection(Vector3.right));
             
             int[,] level = LevelGenerator.levelMap;
 

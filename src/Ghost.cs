@@ -50,7 +50,6 @@ public class Ghost : MonoBehaviour {
         bool isRightFree = !(level[Mathf.RoundToInt(right.x), Mathf.RoundToInt(right.z)] == 1);
         bool isLeftFree = !(level[Mathf.RoundToInt(left.x), Mathf.RoundToInt(left.z)] == 1);
                
-        System.Random rand = new System.Random();
         //If forward route is blocked - turn to a free side, or back
         if (!isForwardFree)
         {

@@ -87,7 +87,6 @@ public class LevelManager : MonoBehaviour
 			GetComponent<LevelGenerator>().SpawnMob(1, 5, playerPos);
 			currentBarier += currentDeltaSpawn;
 
-			int difficulty = PlayerPrefs.GetInt ("Difficulty");
 			if (currentDeltaSpawn > 10) 
 			{
 				// At difficulty 0 the interval drops by 5 each spawn; at 1 by 3; at 2 by 1. The
@@ -178,7 +177,6 @@ public class LevelManager : MonoBehaviour
 		state = LevelState.Complete;
 		soundManager.PlaySound (1);
 		Time.timeScale = 0;
-		int difficulty = PlayerPrefs.GetInt ("Difficulty");
 		float complishTime = PlayerPrefs.GetFloat ("D" + difficulty + "BT");
 		bonusCoinsText.text = string.Format("{0:0.00}", currentTime);
 
