@@ -333,10 +333,10 @@ public class UpgradeMenuManager : MonoBehaviour {
 		foreach (Transform child in upgradeEnergy1Btn.transform) {
 			if (child.name == "Price") {
 				Text text = child.GetComponent<Text> ();
-				int num = CalculatePrice (0, false, currentLevel);
-				text.text = "" + num;
+				int price = CalculatePrice (0, false, currentLevel);
+				text.text = "" + price;
 				
-				if (num > coins) {
+				if (price > coins) {
 					upgradeEnergy1Btn.interactable = false;
 				} else {
 					upgradeEnergy1Btn.interactable = true;
